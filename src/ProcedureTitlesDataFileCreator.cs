@@ -217,7 +217,7 @@ namespace TorneNex.SymeLix
       else {
         // The path is relative to the current working directory, like every text path in this
         // class.
-        XElement aProcedure = XhtmlDocumentProvider.GetDocument( "Data\\Procedures\\Text\\" + theProcedure.Attribute( "File" ).Value + ".xhtml" );
+        XElement aProcedure = XhtmlDocumentProvider.LoadDocument( "Data\\Procedures\\Text\\" + theProcedure.Attribute( "File" ).Value + ".xhtml" );
         if ( !IsProcedureFileWritten( aProcedure ) )
           return "in work";
         else 

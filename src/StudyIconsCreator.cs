@@ -31,7 +31,7 @@ namespace TorneNex.SymeLix
         {
             try 
             {
-                // Order matters: old Notfallart-*.png templates are removed first, then the
+                // Order matters: old Fallbeispiel-*.png templates are removed first, then the
                 // template files are rendered, then the icons are built from templates.
                 DeleteTemplateIconFiles();
                 CreateTemplateIconFiles();
@@ -46,7 +46,7 @@ namespace TorneNex.SymeLix
 
         private void DeleteTemplateIconFiles()
         {
-            string[] aIconFilePaths = Directory.GetFiles(@"..\..\Sf-Pictures\Icons\Templates", "Notfallart-*.png", SearchOption.TopDirectoryOnly);
+            string[] aIconFilePaths = Directory.GetFiles(@"..\..\Sf-Pictures\Icons\Templates", "Fallbeispiel-*.png", SearchOption.TopDirectoryOnly);
             ProtocolMajorAction(string.Format("- remove {0}'D existing THUMSi-Man template files", aIconFilePaths.Length.ToString()));
 
             foreach (string aIconFilePath in aIconFilePaths)

@@ -1,0 +1,7 @@
+namespace TorneNex.SymeLix
+{
+    public class AcronymsProvider
+    {
+        public static string AcronymsDataFilePath { get; } = "Data\\Procedures\\AcronymsData.xml";
+    }
+}
