@@ -15,9 +15,6 @@ namespace TorneNex.SymeLix
         public static XElement GetDocument(string theUniformDocumentIdentifier)
         {
             int aSeparatorIndex = theUniformDocumentIdentifier.IndexOf("::");
-            if (aSeparatorIndex < 0)
-                throw new ArgumentOutOfRangeException("Uniform document identifier '" + theUniformDocumentIdentifier + "' has no kind.");
-
             string aKind = theUniformDocumentIdentifier.Substring(0, aSeparatorIndex);
             string aRest = theUniformDocumentIdentifier.Substring(aSeparatorIndex + 2);
 
