@@ -46,6 +46,7 @@ namespace TorneNex.SymeLix
         // with exit code -1.
         MessageBox.Show(String.Format("Startup Application failed.\n\n{0}", theEventArguments.Exception.ToString()), "Exception Handling", MessageBoxButton.OK, MessageBoxImage.Error);
         Application.Current.Shutdown(-1);
+        theEventArguments.Handled = true;
       }
     }
   }
