@@ -87,8 +87,9 @@ namespace TorneNex.SymeLix
 
         foreach ( XElement aProcedure in theProceduresData.Elements( "Procedure" ) ) {
 
-          // IsWorkerCancelled also sets Cancel, so Create returns false after this break.
-          if ( IsWorkerCancelled ) break;
+          // IsWorkerCancelled also sets Cancel, so Create returns false; the partial list is not
+          // saved.
+          if ( IsWorkerCancelled ) return;
 
           XElement aProcedureItemsDocumentElement = GetProcedureItemsDocumentItem( aProcedure );
 

@@ -109,6 +109,8 @@ namespace TorneNex.SymeLix
         private void CreateReferenceListData(string theReferenceType)
         {
             XElement aReferenceListData = BuildUpReferenceListData(theReferenceType);
+            // A cancelled build leaves a partial list, which must not replace the saved one.
+            if (IsWorkerCancelled) return;
             SaveReferenceListData(aReferenceListData, theReferenceType);
         }
 
@@ -156,7 +158,7 @@ namespace TorneNex.SymeLix
                 foreach (XElement aReference in theReferences)
                 {
                     // On cancel, the references normalised so far are returned; the cancel flag
-                    // then decides the task result.
+                    // then keeps the list from being saved and decides the task result.
                     if (IsWorkerCancelled) { break; }
                     aNormalizedReferences.Add(ReferenceFactory.NormalizeReference(aReference));
                 }

@@ -50,6 +50,16 @@ namespace TorneNex.SymeLix.Tests
             return new DataCreationController(new BackgroundWorker() { WorkerReportsProgress = true }, new DoWorkEventArgs(theArgument));
         }
 
+        /// <summary>
+        /// A controller whose worker the user has cancelled.
+        /// </summary>
+        public static DataCreationController CancelledController()
+        {
+            BackgroundWorker aWorker = new BackgroundWorker() { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+            aWorker.CancelAsync();
+            return new DataCreationController(aWorker, new DoWorkEventArgs(null));
+        }
+
         public static bool LogHolds(DataCreationController theController, string theText)
         {
             return theController.LogBook.Logs.Any(aLog => aLog.Contains(theText));

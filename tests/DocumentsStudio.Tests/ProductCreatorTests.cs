@@ -158,6 +158,11 @@ namespace TorneNex.SymeLix.Tests
                 Assert.True(ApplicationRoot.LogHolds(aController, "set procedures document by copy"));
                 Assert.True(ApplicationRoot.LogHolds(aController, "failed"));
                 Assert.Equal(4, aRoot.Load(Documents).Elements("Procedure").Count());
+
+                // A cancelled run keeps the release list and copies no partial one.
+                Assert.False(new ProcedureTitlesDataFileCreator(ApplicationRoot.CancelledController()).Create("Release"));
+                Assert.Equal(2, aRoot.Load(@"Data\Procedures\ProceduresReleaseData.xml").Elements("Procedure").Count());
+                Assert.Equal(2, aRoot.Load(Documents).Elements("Procedure").Count());
             }
         }
 
@@ -187,6 +192,11 @@ namespace TorneNex.SymeLix.Tests
                 XElement anAll = aRoot.Load(@"Data\Documents\References\ReferenceListData.xml");
                 Assert.Equal(new[] { "Buch|1", "Müller 2020|2" }, anAll.Elements("Reference").Select(anItem =>
                     anItem.Element("DisplayTitle").Value + "|" + anItem.Element("Quotations").Elements().Count()));
+
+                // A cancelled run leaves the saved lists whole.
+                Assert.False(new ReferencesListDataFilesCreator(ApplicationRoot.CancelledController()).Create());
+                Assert.Single(aRoot.Load(@"Data\Documents\References\CitationListData.xml").Elements("Reference"));
+                Assert.Equal(2, aRoot.Load(@"Data\Documents\References\ReferenceListData.xml").Elements("Reference").Count());
             }
         }
     }
