@@ -29,6 +29,7 @@ namespace TorneNex.SymeLix
             }
             catch (Exception e)
             {
+                if (Watcher != null) Watcher.Dispose();
                 throw new GarralioToolException("Create File Watcher to controll changes of file '" + theFilePath + "' failed.", e);
             }
         }
@@ -41,6 +42,13 @@ namespace TorneNex.SymeLix
         {
             if (FileChanged != null)
                 FileChanged(theSender, new FileWatcherEventArgs(theEventArguments.FullPath));
+        }
+
+        // The inner watcher holds the handle and raises the events, so it goes with this one.
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Watcher != null) Watcher.Dispose();
+            base.Dispose(disposing);
         }
 
         // Implementation

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Xsl;
@@ -72,6 +73,27 @@ namespace TorneNex.SymeLix.Tests
             finally
             {
                 Directory.SetCurrentDirectory(aPreviousDirectory);
+            }
+        }
+
+        [Fact]
+        public void FileWatcherReportsChangesUntilDisposed()
+        {
+            using (var aRoot = new ApplicationRoot())
+            {
+                aRoot.Write(@"Data\Watched.xml", "<a/>");
+                int aChanges = 0;
+                FileWatcher aWatcher = new FileWatcher(aRoot.Local(@"Data\Watched.xml"));
+                aWatcher.FileChanged += (theSender, theArguments) => Interlocked.Increment(ref aChanges);
+                aRoot.Write(@"Data\Watched.xml", "<b/>");
+                Assert.True(SpinWait.SpinUntil(() => aChanges > 0, 5000));
+
+                aWatcher.Dispose();
+                Thread.Sleep(500);
+                int aChangesBeforeDisposal = aChanges;
+                aRoot.Write(@"Data\Watched.xml", "<c/>");
+                Thread.Sleep(2000);
+                Assert.Equal(aChangesBeforeDisposal, aChanges);
             }
         }
 
