@@ -439,14 +439,14 @@ namespace TorneNex.SymeLix
 
     private void myDocumentCreatorBackgroundWorker_ProgressCompleted(object sender, RunWorkerCompletedEventArgs theEventArguments)
     {
-      // Result throws when DoWork ended in an exception, so the resets below run only after a
-      // successful build.
-      myViewSanArenaBrowser.Navigate("FlowDocument",theEventArguments.Result as XElement,null);
-
       myPrinterStatusTextBlock.Text=" ";
       myPrinterProgressTextBlock.Text=" ";
 
       Mouse.OverrideCursor=null;
+
+      // Result throws when DoWork ended in an exception or set Cancel on a failed topic, so the
+      // resets above come first; the application's handler then shows the exception in the browser.
+      myViewSanArenaBrowser.Navigate("FlowDocument",theEventArguments.Result as XElement,null);
     }
 
     private void DealPrinterIndexItem(XmlElement theIndexItem)
