@@ -333,10 +333,10 @@ namespace TorneNex.SymeLix
         if ( anIllustrationStatusParameters.NumberOfIllustrationStepImages == anIllustrationStatusParameters.NumberOfIllustrationSteps )
           return "AllStepImages";
         else
-        if ( anIllustrationStatusParameters.NumberOfIllustrationStepImages < anIllustrationStatusParameters.NumberOfIllustrationSteps / 2 )
+        if ( anIllustrationStatusParameters.NumberOfIllustrationStepImages < anIllustrationStatusParameters.NumberOfIllustrationSteps / 2.0 )
           return "LessStepImages";
         else
-        if ( anIllustrationStatusParameters.NumberOfIllustrationStepImages >= anIllustrationStatusParameters.NumberOfIllustrationSteps / 2 )
+        if ( anIllustrationStatusParameters.NumberOfIllustrationStepImages >= anIllustrationStatusParameters.NumberOfIllustrationSteps / 2.0 )
           return "NotAllStepImages";
         else
           throw new ArgumentOutOfRangeException( "Determine illustration status from procedure '" + theProcedure.Descendants( XhtmlDocumentProvider.XhtmlNamespace + "title" ).Single().Value + "' failed." );
