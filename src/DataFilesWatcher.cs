@@ -9,7 +9,7 @@ namespace TorneNex.SymeLix
     /// Keeps one FileWatcher per path listed in the controlled-files XML and lists every changed
     /// path in the studio window's combo box.
     /// </summary>
-    public class DataFilesWatcher
+    public class DataFilesWatcher : IDisposable
     {
         // Creation
         public DataFilesWatcher(StudioWindow theStudioWindow)
@@ -39,6 +39,13 @@ namespace TorneNex.SymeLix
             {
                 throw new GarralioToolException("To add file '" + theFilePath + "' to Data File Watcher failed.", e);
             }
+        }
+
+        // Stops the watchers, so that a replaced DataFilesWatcher reports no more changes.
+        public void Dispose()
+        {
+            foreach (var myFileWatcher in FileWatcherList)
+                myFileWatcher.Dispose();
         }
 
         // Handling

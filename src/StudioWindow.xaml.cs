@@ -263,6 +263,7 @@ namespace TorneNex.SymeLix
 
     private void InitializeFileWatcher()
     {
+      if(aWatcher!=null) aWatcher.Dispose();
       aWatcher=new DataFilesWatcher(myStudioWindow);
     }
 
