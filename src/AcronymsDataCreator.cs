@@ -87,9 +87,9 @@ namespace TorneNex.SymeLix
         {
             var myAcronyms = new List<XElement>();
             // Resolved against the working directory; every file found there must load as XML.
-            foreach (var myIndexPathFileInfo in Directory.GetFiles(SourceDirectoryPath))
+            foreach (var myFilePath in Directory.GetFiles(SourceDirectoryPath))
             {
-                var myXhtmlDocument = XElement.Load(myIndexPathFileInfo);
+                var myXhtmlDocument = XElement.Load(myFilePath);
                 // Only body and div elements in the XHTML namespace are checked for acronym
                 // attributes.
                 var myBodyDescendants = myXhtmlDocument.Descendants().Where(aTag => aTag.Name == XhtmlDocumentProvider.XhtmlNamespace + "body" || aTag.Name == XhtmlDocumentProvider.XhtmlNamespace + "div").ToList();
@@ -102,7 +102,7 @@ namespace TorneNex.SymeLix
                         // A data.acronym without data.acronym-title throws and cancels the whole
                         // run.
                         myAcronyme.Add(new XElement("AcronymTitle", myItem.Attribute("data.acronym-title").Value));
-                        myAcronyme.Add(new XElement("SourceFilePath", myIndexPathFileInfo));
+                        myAcronyme.Add(new XElement("SourceFilePath", myFilePath));
                         // Each page needs exactly one h1 with a span child; Single throws
                         // otherwise.
                         myAcronyme.Add(new XElement("SourceTitle", myXhtmlDocument.Descendants(XhtmlDocumentProvider.XhtmlNamespace + "h1").Single().Element(XhtmlDocumentProvider.XhtmlNamespace + "span").Value));

@@ -57,7 +57,7 @@ namespace TorneNex.SymeLix
                                  {
                                      if (IsTemporaryVisualStudioFile(theEventArguments.FilePath))
                                          return;
-                                     if (IsChangedFileNotAlwaysChanged(theEventArguments.FilePath))
+                                     if (IsChangedFileNotAlreadyChanged(theEventArguments.FilePath))
                                          ReportChangedFile(theEventArguments.FilePath);
                                  });
         }
@@ -73,7 +73,7 @@ namespace TorneNex.SymeLix
         /// True only the first time a path is seen; later events for the same path are dropped.
         /// Paths are compared as exact, case-sensitive strings.
         /// </summary>
-        private bool IsChangedFileNotAlwaysChanged(string theFilePath)
+        private bool IsChangedFileNotAlreadyChanged(string theFilePath)
         {
             if (ChangedFiles.Contains(theFilePath))
                 return false;

@@ -20,7 +20,7 @@ namespace TorneNex.SymeLix
   /// </summary>
   public partial class StudioWindow : Window
   {
-    DataFilesWatcher aWatcher=null;
+    DataFilesWatcher myDataFilesWatcher=null;
     BackgroundWorker myDocumentCreatorBackgroundWorker=null;
 
     public StudioWindow()
@@ -83,7 +83,7 @@ namespace TorneNex.SymeLix
         // Clears the list of changed data files only after every provider has reloaded, so a
         // failed reload leaves the list showing.
         ReinitializeDataFileChangedStackPanel();
-        // Builds a new watcher after reloading, replacing the reference held in aWatcher.
+        // Builds a new watcher after reloading, replacing the reference held in myDataFilesWatcher.
         InitializeFileWatcher();
       }
       finally
@@ -263,8 +263,8 @@ namespace TorneNex.SymeLix
 
     private void InitializeFileWatcher()
     {
-      if(aWatcher!=null) aWatcher.Dispose();
-      aWatcher=new DataFilesWatcher(myStudioWindow);
+      if(myDataFilesWatcher!=null) myDataFilesWatcher.Dispose();
+      myDataFilesWatcher=new DataFilesWatcher(myStudioWindow);
     }
 
     /// <summary>
