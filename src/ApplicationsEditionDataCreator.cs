@@ -46,8 +46,7 @@ namespace TorneNex.SymeLix
             // "ReleaseList--.xml".
             var myReleaseListFileInfo = new FileInfo(ComposeReleaseListFilePath(Controller.WorkerEventArguments.Argument as string));
             ProtocolMajorAction(string.Format("- use release list file '{0}'", myReleaseListFileInfo.FullName));
-            var myReleaseListDocument = XElement.Load(myReleaseListFileInfo.FullName);
-            return myReleaseListDocument;
+            return XElement.Load(myReleaseListFileInfo.FullName);
         }
 
         /// <summary>

@@ -28,15 +28,13 @@ namespace TorneNex.SymeLix
 
         public static CreatorProgressData GetSubtitleProgressData(string theTitle)
         {
-            var myCreatorProgressData = new CreatorProgressData(theTitle, "Black", "18", "Bold");
-            return myCreatorProgressData;
+            return new CreatorProgressData(theTitle, "Black", "18", "Bold");
         }
 
         public static CreatorProgressData GetTitleGapProgressData()
         {
             // Empty text gives a blank spacing line.
-            var myCreatorProgressData = new CreatorProgressData("", "Black", "18", "Bold");
-            return myCreatorProgressData;
+            return new CreatorProgressData("", "Black", "18", "Bold");
         }
 
         public static CreatorProgressData GetCreationStartProgressData(string theMessage)

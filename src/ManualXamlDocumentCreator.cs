@@ -110,10 +110,9 @@ namespace TorneNex.SymeLix
     {
       ProtocolNormalAction(String.Format("- add section title '{0}'", theManualItem.GetAttribute("DisplayTitle")));
 
-      XElement aSectionTitle = new XElement(XamlEngine.WpfNamespace+"Section",
+      return new XElement(XamlEngine.WpfNamespace+"Section",
                                   new XElement(XamlEngine.WpfNamespace+"Paragraph", new XAttribute("Style", "{StaticResource HeadLineSectionStyle}"),
                                     new XElement(XamlEngine.WpfNamespace+"Span", theManualItem.GetAttribute("DisplayTitle"))));
-      return aSectionTitle;
     }
     #endregion
 

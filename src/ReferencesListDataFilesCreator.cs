@@ -118,18 +118,16 @@ namespace TorneNex.SymeLix
         {
             try
             {
-                XElement aCitations = null;
-
                 IList<XElement> aReferences = FindReferences(theReferenceType);
                 IList<XElement> aNormalizedReferences = NormalizeReferences(aReferences);
                 Dictionary<string, IList<XElement>> aBundledReferences = BundleNormalizedReferences(aNormalizedReferences);
-                aCitations = ArrangeReferenceData(aBundledReferences, theReferenceType);
+                XElement aReferenceListData = ArrangeReferenceData(aBundledReferences, theReferenceType);
 
                 // The count of raw references is logged next to the count of bundled items. For
                 // example, 5 references with 2 distinct display titles log 5 and 2.
-                ProtocolMajorAction(string.Format(@"- {0}'D references of type '{1}' found and arranged to {2}'D list items", aReferences.Count.ToString(), theReferenceType, aCitations.Elements("Reference").Count()));
+                ProtocolMajorAction(string.Format(@"- {0}'D references of type '{1}' found and arranged to {2}'D list items", aReferences.Count.ToString(), theReferenceType, aReferenceListData.Elements("Reference").Count()));
 
-                return aCitations;
+                return aReferenceListData;
             }
             catch (Exception anException)
             {

@@ -57,9 +57,7 @@ namespace TorneNex.SymeLix
 
         private IList<XElement> CollectScoreTags()
         {
-            IList<XElement> aScores = null;
-
-            aScores = GetScoreTagsFromProcedures();
+            IList<XElement> aScores = GetScoreTagsFromProcedures();
             aScores = SortFoundScoreTags(aScores);
 
             ProtocolMajorAction(string.Format("- {0}'D score tags found", aScores.Count.ToString()));
